@@ -9,7 +9,15 @@ namespace MelnoNia.Components
         /// </summary>
         Read = 0,
         NotRead = 1,
-        UnExpected = 2
+        UnExpected = 2,
+        /// <summary>
+        /// The names that the tag reading forms and the tag list use for the same three states.
+        /// </summary>
+        Valid = Read,
+        ScanAgain = NotRead,
+        Unknown = UnExpected,
+        Closed = Read,
+        Open = NotRead
     }
 
     public delegate void TagReadEventHandler(object sender, TagReadEventArgs e);
