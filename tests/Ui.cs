@@ -1,0 +1,94 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs a program's first form on a UI thread of its own, as Application.Run would, and lets a
+    /// test reach it and the forms it opens.
+    /// </summary>
+    public sealed class Ui : IDisposable
+    {
+        private readonly Thread thread;
+        private Form main;
+
+        public Ui(Func<Form> create)
+        {
+            ManualResetEvent shown = new ManualResetEvent(false);
+            thread = new Thread(() =>
+            {
+                main = create();
+                main.Shown += (sender, e) => shown.Set();
+                Application.Run(main);
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Xunit.Assert.True(shown.WaitOne(TimeSpan.FromSeconds(20)), "the form never showed");
+        }
+
+        public Form Main
+        {
+            get { return main; }
+        }
+
+        /// <summary>
+        /// Runs the code on the form's thread and returns its result.
+        /// </summary>
+        public static T Call<T>(Control control, Func<T> code)
+        {
+            return (T)control.Invoke(code);
+        }
+
+        /// <summary>
+        /// Starts the code on the form's thread without waiting, for a click that opens a dialog.
+        /// </summary>
+        public static void Post(Control control, Action code)
+        {
+            control.BeginInvoke(code);
+        }
+
+        public static T Find<T>(Control form, string name) where T : Control
+        {
+            return (T)Call(form, () => form.Controls.Find(name, true).Single());
+        }
+
+        /// <summary>
+        /// Raises a control's Click as a tap on it does.
+        /// </summary>
+        public static void Click(Control control)
+        {
+            MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic);
+            Post(control, () => onClick.Invoke(control, new object[] { EventArgs.Empty }));
+        }
+
+        /// <summary>
+        /// Waits for an open form that matches; message boxes are forms too.
+        /// </summary>
+        public Form WaitForForm(Func<Form, bool> match)
+        {
+            Form found = null;
+            Handheld.Until(() => (found = Call(main, () => Application.OpenForms.Cast<Form>().FirstOrDefault(match))) != null);
+            return found;
+        }
+
+        public bool IsOpen(Func<Form, bool> match)
+        {
+            return Call(main, () => Application.OpenForms.Cast<Form>().Any(match));
+        }
+
+        public static void Close(Form form)
+        {
+            Post(form, form.Close);
+        }
+
+        public void Dispose()
+        {
+            foreach (Form form in Call(main, () => Application.OpenForms.Cast<Form>().Reverse().ToList()))
+                Call(form, () => { form.Close(); return true; });
+            thread.Join(TimeSpan.FromSeconds(10));
+        }
+    }
+}
