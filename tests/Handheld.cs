@@ -16,6 +16,15 @@ namespace Tests
         private readonly Process process;
         private readonly StringWriter output = new StringWriter();
 
+        /// <summary>
+        /// The tests' own registry and window folder, for this process and the stand-ins it starts.
+        /// </summary>
+        static Handheld()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Folder, "registry"));
+            Environment.SetEnvironmentVariable("COREDLL_WINDOWS", Path.Combine(Folder, "windows"));
+        }
+
         public Handheld()
         {
             ProcessStartInfo start = new ProcessStartInfo("mono", "MobileRFID.exe");
@@ -23,8 +32,6 @@ namespace Tests
             start.UseShellExecute = false;
             start.RedirectStandardInput = true;
             start.RedirectStandardOutput = true;
-            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Folder, "registry");
-            start.EnvironmentVariables["COREDLL_WINDOWS"] = Path.Combine(Folder, "windows");
             process = Process.Start(start);
             process.OutputDataReceived += (sender, e) => { lock (output) output.WriteLine(e.Data); };
             process.BeginOutputReadLine();

@@ -14,6 +14,7 @@ namespace Tests
     {
         private readonly Thread thread;
         private Form main;
+        private static int pending;
 
         public Ui(Func<Form> create)
         {
@@ -47,7 +48,18 @@ namespace Tests
         /// </summary>
         public static void Post(Control control, Action code)
         {
-            control.BeginInvoke(code);
+            Interlocked.Increment(ref pending);
+            control.BeginInvoke((Action)(() =>
+            {
+                try
+                {
+                    code();
+                }
+                finally
+                {
+                    Interlocked.Decrement(ref pending);
+                }
+            }));
         }
 
         public static T Find<T>(Control form, string name) where T : Control
@@ -84,11 +96,21 @@ namespace Tests
             Post(form, form.Close);
         }
 
+        /// <summary>
+        /// Closes the forms from the top down, and the first form once every posted action, such
+        /// as a click that showed a dialog, has returned.
+        /// </summary>
         public void Dispose()
         {
-            foreach (Form form in Call(main, () => Application.OpenForms.Cast<Form>().Reverse().ToList()))
-                Call(form, () => { form.Close(); return true; });
-            thread.Join(TimeSpan.FromSeconds(10));
+            Form top;
+            while ((top = Call(main, () => Application.OpenForms.Cast<Form>().Last())) != main)
+            {
+                Close(top);
+                Handheld.Until(() => !IsOpen(f => f == top));
+            }
+            Handheld.Until(() => pending == 0);
+            Close(main);
+            Xunit.Assert.True(thread.Join(TimeSpan.FromSeconds(10)), "the program did not end");
         }
     }
 }

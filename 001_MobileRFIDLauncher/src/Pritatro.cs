@@ -309,7 +309,7 @@ namespace MobileRFIDLauncher
                 {
                     myRegKey.SetValue("Icon", @"\Application\RFID\UI\90x90 rfid_exit.PNG");
                     myRegKey.SetValue("Status", "Application Closed");
-                    myRegKey = null;
+                    myRegKey.Close();
                 }
 
                 myRegKey = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\CHome\RFID\CondensedPage", true);
@@ -317,7 +317,7 @@ namespace MobileRFIDLauncher
                 {
                     myRegKey.SetValue("Icon", @"\Application\RFID\UI\90x90 rfid_exit.PNG");
                     myRegKey.SetValue("TitleAndStatus", "Application Closed");
-                    myRegKey = null;
+                    myRegKey.Close();
                 }
             }
             else
@@ -403,7 +403,7 @@ namespace MobileRFIDLauncher
                             pictureBox_RfidStatus.Image = MobileRFIDLauncher.Properties.Resources._32x32_rfid_stopped;
                             break;
                     }//switch
-                    rfidRegKey = null;
+                    rfidRegKey.Close();
 
                     // Runs after the switch so that the panel states follow the status just read.
                     updatePanelItems();
