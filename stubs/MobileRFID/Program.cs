@@ -188,7 +188,10 @@ namespace MobileRFID
                 StreamReader reader = new StreamReader(tcp.GetStream());
                 string line;
                 while ((line = reader.ReadLine()) != null)
-                    client.Inventory = line == "START" || (client.Inventory && line != "STOP");
+                {
+                    if (line == "START" || line == "STOP")
+                        client.Inventory = line == "START";
+                }
             }
             catch (IOException)
             {
