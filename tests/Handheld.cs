@@ -43,11 +43,6 @@ namespace Tests
             get { lock (output) return output.ToString(); }
         }
 
-        public bool HasExited
-        {
-            get { return process.HasExited; }
-        }
-
         public void Type(string command)
         {
             process.StandardInput.WriteLine(command);

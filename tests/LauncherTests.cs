@@ -85,7 +85,7 @@ namespace Tests
 
                 Ui.Click(Ui.Find<Panel>(screen, "panel_ConfigureRegion"));
                 Form message = ui.WaitForForm(f => f.GetType().Name.Contains("MessageBox"));
-                Assert.Contains(message.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic), f => f.GetValue(message) as string == "RFID Application is not running");
+                Assert.Contains("RFID Application is not running", Ui.Texts(message));
                 Ui.Close(message);
             }
         }

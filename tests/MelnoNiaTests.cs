@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -123,7 +122,7 @@ namespace Tests
                 {
                     Ui.Post(ui.Main, Ui.Find<Button>(ui.Main, button).PerformClick);
                     Form message = ui.WaitForForm(f => f.Text == "Pritatro");
-                    Assert.Contains(message.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic), f => (f.GetValue(message) as string ?? "").StartsWith("Could not connect to LLRP rfid"));
+                    Assert.Contains(Ui.Texts(message), t => t.StartsWith("Could not connect to LLRP rfid"));
                     Ui.Close(message);
                     Handheld.Until(() => !ui.IsOpen(f => f.Text == "Pritatro"));
                     Assert.False(ui.IsOpen(f => f is LiteForm || f is FullForm));

@@ -86,6 +86,14 @@ namespace Tests
             return found;
         }
 
+        /// <summary>
+        /// The texts a form holds, such as a message box's message.
+        /// </summary>
+        public static string[] Texts(Form form)
+        {
+            return form.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Select(f => f.GetValue(form) as string).Where(t => t != null).ToArray();
+        }
+
         public bool IsOpen(Func<Form, bool> match)
         {
             return Call(main, () => Application.OpenForms.Cast<Form>().Any(match));

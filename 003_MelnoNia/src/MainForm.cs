@@ -20,25 +20,26 @@ namespace MelnoNia
 
         private void buttonLite_Click(object sender, EventArgs e)
         {
-            try
-            {
-                new LiteForm().ShowDialog();
-            }
-            catch (Exception)
-            {
-                // The form has already told why it could not start; this one stays open.
-            }
+            ShowMode(() => new LiteForm());
         }
 
         private void buttonFull_Click(object sender, EventArgs e)
         {
+            ShowMode(() => new FullForm());
+        }
+
+        /// <summary>
+        /// A mode's form that can't reach the reader has already said so and thrown; this form
+        /// then stays open.
+        /// </summary>
+        private static void ShowMode(Func<Form> create)
+        {
             try
             {
-                new FullForm().ShowDialog();
+                create().ShowDialog();
             }
             catch (Exception)
             {
-                // The form has already told why it could not start; this one stays open.
             }
         }
 
