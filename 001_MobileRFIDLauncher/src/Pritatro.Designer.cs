@@ -198,6 +198,7 @@ namespace MobileRFIDLauncher
             this.label_MobileRFID.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.label_MobileRFID.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
+            this.label_MobileRFID.ForeColor = System.Drawing.Color.White;
             this.label_MobileRFID.Location = new System.Drawing.Point(88, 2);
             this.label_MobileRFID.Name = "label_MobileRFID";
             this.label_MobileRFID.Size = new System.Drawing.Size(153, 28);
