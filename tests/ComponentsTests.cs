@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using MelnoNia.Components;
 using Xunit;
 
@@ -60,7 +61,7 @@ namespace Tests
             Logger.Instance.Log(message);
 
             Assert.Equal(message, Logger.Instance.LastMessage);
-            Assert.EndsWith(": " + message, File.ReadAllLines(file)[File.ReadAllLines(file).Length - 1]);
+            Assert.EndsWith(": " + message, File.ReadAllLines(file).Last());
         }
     }
 }

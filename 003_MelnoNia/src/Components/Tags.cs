@@ -35,8 +35,9 @@ namespace MelnoNia.Components
             foreach (string line in File.ReadAllLines(file))
             {
                 string[] fields = line.Split(new char[] { ',' }, 2);
+                string tagID = fields[0].Trim();
                 if (fields.Length == 2)
-                    tags[fields[0].Trim()] = new Tags(fields[0].Trim(), fields[1].Trim(), TagStatus.ScanAgain);
+                    tags[tagID] = new Tags(tagID, fields[1].Trim(), TagStatus.ScanAgain);
             }
             return tags;
         }
