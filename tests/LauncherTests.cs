@@ -86,7 +86,6 @@ namespace Tests
                 Ui.Click(Ui.Find<Panel>(screen, "panel_ConfigureRegion"));
                 Form message = ui.WaitForForm(f => f.GetType().Name.Contains("MessageBox"));
                 Assert.Contains("RFID Application is not running", Ui.Texts(message));
-                Ui.Close(message);
             }
         }
     }

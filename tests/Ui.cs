@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -82,7 +83,7 @@ namespace Tests
         public Form WaitForForm(Func<Form, bool> match)
         {
             Form found = null;
-            Handheld.Until(() => (found = Call(main, () => Application.OpenForms.Cast<Form>().FirstOrDefault(match))) != null);
+            Handheld.Until(() => (found = OpenForms(forms => forms.FirstOrDefault(match))) != null);
             return found;
         }
 
@@ -96,7 +97,29 @@ namespace Tests
 
         public bool IsOpen(Func<Form, bool> match)
         {
-            return Call(main, () => Application.OpenForms.Cast<Form>().Any(match));
+            return OpenForms(forms => forms.Any(match));
+        }
+
+        /// <summary>
+        /// Runs the query over the open forms on the first form's thread. A message box that the
+        /// program shows from another thread can change the list while it is read; then it is read again.
+        /// </summary>
+        private T OpenForms<T>(Func<IEnumerable<Form>, T> query)
+        {
+            T result = default(T);
+            Handheld.Until(() =>
+            {
+                try
+                {
+                    result = Call(main, () => query(Application.OpenForms.Cast<Form>()));
+                    return true;
+                }
+                catch (InvalidOperationException)
+                {
+                    return false;
+                }
+            });
+            return result;
         }
 
         public static void Close(Form form)
@@ -111,7 +134,7 @@ namespace Tests
         public void Dispose()
         {
             Form top;
-            while ((top = Call(main, () => Application.OpenForms.Cast<Form>().Last())) != main)
+            while ((top = OpenForms(forms => forms.Last())) != main)
             {
                 Close(top);
                 Handheld.Until(() => !IsOpen(f => f == top));
