@@ -14,22 +14,32 @@ namespace Tests
         {
             using (Handheld handheld = new Handheld())
             {
-                Barcode barcode = new Barcode();
-                List<string> reads = new List<string>();
+                Barcode barcode = new Barcode(), other = new Barcode();
+                List<string> reads = new List<string>(), otherReads = new List<string>();
                 barcode.BarcodeReadEvent += (sender, e) => { lock (reads) reads.Add(e.DCType + " " + e.Barcode); };
+                other.BarcodeReadEvent += (sender, e) => { lock (otherReads) otherReads.Add(e.Barcode); };
                 Assert.True(barcode.Connect());
                 Handheld.Until(() => handheld.Output.Contains("Device client connected"));
                 try
                 {
-                    Assert.False(new Barcode().Connect());
+                    Assert.False(other.Connect());
                     barcode.Enable();
                     handheld.Type("scan I2OF5 0123456789");
                     handheld.Type("scan CODE128 ABC-42");
                     Handheld.Until(() => { lock (reads) return reads.Count == 2; });
                     Assert.Equal(new[] { "I2OF5 0123456789", "CODE128 ABC-42" }, reads);
+
+                    // The shared reader's reads go to the instance that enabled it, and go on.
+                    barcode.Disable();
+                    other.Enable();
+                    handheld.Type("scan CODE128 ONE");
+                    handheld.Type("scan CODE128 TWO");
+                    Handheld.Until(() => { lock (otherReads) return otherReads.Count == 2; });
+                    Assert.Equal(2, reads.Count);
                 }
                 finally
                 {
+                    other.Disable();
                     barcode.Disable();
                     barcode.Disconnect();
                 }

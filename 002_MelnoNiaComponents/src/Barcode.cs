@@ -42,8 +42,8 @@ namespace MelnoNia.Components
             // Beep time is zero so the success feedback comes from the wave file.
             bcReader.Parameters.Feedback.Success.BeepTime = 0;
             bcReader.Parameters.Feedback.Success.WaveFile = "\\windows\\alarm3.wav";
-            // The handler is created once here and reused, so StartRead can detach and reattach
-            // the same delegate.
+            // The handler is created here; StartRead detaches it and reattaches it bound to the
+            // instance that enables scanning.
             bcEventHandler = new System.EventHandler(this.bcReader_ReadNotify);
             return true;
         }
@@ -119,6 +119,7 @@ namespace MelnoNia.Components
                 // Removing before adding keeps exactly one subscription when StartRead runs
                 // repeatedly.
                 bcReader.ReadNotify -= bcEventHandler;
+                bcEventHandler = new System.EventHandler(this.bcReader_ReadNotify);
                 bcReader.ReadNotify += bcEventHandler;
                 if (!bcReaderData.IsPending)
                 {
