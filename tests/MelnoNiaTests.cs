@@ -114,6 +114,48 @@ namespace Tests
         }
 
         [Fact]
+        public void LLRPReadsTagsOnTheTriggerAgainAfterItReconnects()
+        {
+            using (Handheld handheld = new Handheld())
+            {
+                LLRP rfid = new LLRP();
+                int reads = 0;
+                rfid.TagReadEvent += (sender, e) => Interlocked.Add(ref reads, e.Tags.Length);
+                rfid.Connect();
+                rfid.Disconnect();
+                rfid.Connect();
+                rfid.Enable();
+                try
+                {
+                    Handheld.Until(() => Regex.Matches(handheld.Output, "Device client connected").Count == 4);
+                    handheld.Type("tags " + Pallet1);
+                    handheld.Type("pull");
+                    Handheld.Until(() => reads > 0);
+                    handheld.Type("release");
+                }
+                finally
+                {
+                    rfid.Disconnect();
+                }
+            }
+        }
+
+        [Fact]
+        public void TagListControlKeepsTheSelectedTagWhenAnotherIsRemoved()
+        {
+            TagListControl list = new TagListControl();
+            Tags[] tags = { new Tags(Pallet1, "Pallet 1", TagStatus.Valid), new Tags(Pallet2, "Pallet 2", TagStatus.Valid), new Tags(Pallet3, "Pallet 3", TagStatus.ScanAgain) };
+            foreach (Tags tag in tags)
+                list.AddItem(tag);
+            list.SelectedItem = 2;
+
+            list.RemoveItem(tags[0]);
+            Assert.Same(tags[2], list.SelectedTag);
+            list.RemoveItem(tags[2]);
+            Assert.Null(list.SelectedTag);
+        }
+
+        [Fact]
         public void LiteAndFullSayTheyCouldNotConnectWhenTheReaderIsNotRunningAndMainFormStays()
         {
             using (Ui ui = new Ui(() => new MainForm()))

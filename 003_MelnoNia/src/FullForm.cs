@@ -306,6 +306,7 @@ namespace MelnoNia
             catch (ApplicationException aex)
             {
                 MessageBox.Show(aex.Message, "Pritatro");
+                FullForm_Closing(null, null);
                 throw new Exception();
             }
             catch (Exception ex)
@@ -569,7 +570,6 @@ namespace MelnoNia
             catch (ApplicationException aex)
             {
                 MessageBox.Show(aex.Message, "Pritatro");
-                throw new Exception();
             }            
         }
 
@@ -602,6 +602,7 @@ namespace MelnoNia
                 Tags TagInfo = tagListControl.SelectedTag;
                 GeigerForm f = new GeigerForm(TagInfo, rfid);
                 f.ShowDialog();
+                f.Dispose();
                 rfid.TagReadEvent += tagEvent;
                 rfid.TriggerPulled += triggerPulled;
                 rfid.TriggerReleased += triggerReleased;

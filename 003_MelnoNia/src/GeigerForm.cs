@@ -108,6 +108,7 @@ namespace MelnoNia
 				{
 					recentReadTimes.Dequeue();
 				}
+				Array.Clear(readCounts, 0, readCounts.Length);
 				UpdateProximity();
 			}
 		}

@@ -36,7 +36,8 @@ namespace MelnoNia
         {
             try
             {
-                create().ShowDialog();
+                using (Form form = create())
+                    form.ShowDialog();
             }
             catch (Exception)
             {

@@ -254,12 +254,12 @@ namespace MelnoNia.Components
                 try
                 {
                     deviceReader.Actions.Inventory.Perform();
-                    autoscan = true;
                 }
                 catch(Symbol.RFID3.InvalidUsageException)
                 {
                     //reader is already active
                 }
+                autoscan = true;
                 return true;
             }
             return false;
@@ -270,12 +270,12 @@ namespace MelnoNia.Components
             try
             {
                 deviceReader.Actions.Inventory.Stop();
-                autoscan = false;
             }
             catch (Symbol.RFID3.InvalidUsageException)
             {
                 //reader is already inactive
             }
+            autoscan = false;
         }
 
         //tag read event handler
@@ -331,6 +331,7 @@ namespace MelnoNia.Components
                 {
                     trigger.Stage2Notify -= new Trigger.TriggerEventHandler(trigger_Stage2Notify);
                 }
+                readerWired = false;
             }
             catch
             {

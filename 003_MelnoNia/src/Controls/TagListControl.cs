@@ -105,7 +105,12 @@ namespace MelnoNia.Controls
 
 		public void RemoveItem(Tags item)
 		{
+			int idx = m_list.IndexOf(item);
 			m_list.Remove(item);
+			if (idx == m_selItem)
+				m_selItem = -1;
+			else if (idx >= 0 && idx < m_selItem)
+				m_selItem--;
 			m_scrollDirty = true;
 		}
 
@@ -137,6 +142,7 @@ namespace MelnoNia.Controls
 
 			Graphics g = Graphics.FromImage(m_bmp);
 			DrawItems(g);
+			g.Dispose();
 			e.Graphics.DrawImage(m_bmp, 0, 0);
 		}
 
@@ -228,7 +234,8 @@ namespace MelnoNia.Controls
 				}
 			}
 
-			g.DrawRectangle(new Pen(Color.Black), r);
+			using (Pen pen = new Pen(Color.Black))
+				g.DrawRectangle(pen, r);
 		}
 
 		private void DrawProgress(Graphics g, int progress, bool enabled, int x, int y)
@@ -279,6 +286,8 @@ namespace MelnoNia.Controls
 		{
 			if (m_bmp == null || m_bmp.Width != Width - 15 || m_bmp.Height != Height)
 			{
+				if (m_bmp != null)
+					m_bmp.Dispose();
 				m_bmp = new System.Drawing.Bitmap(Width - 15, Height);
 				m_scrollBar.Left = Width - 15;
 				m_scrollBar.Top = 0;
