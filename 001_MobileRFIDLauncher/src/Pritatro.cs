@@ -479,6 +479,7 @@ namespace MobileRFIDLauncher
                     var _versions = _versionString.Split(new Char[] { '\0' });
                     label_MobileRFID.Text += "Mobile RFID " + _versions[0] + " (C) 2015";
                 }
+                regKeyRfidObject.Close();
             }
         }
 
