@@ -42,9 +42,6 @@ namespace MelnoNia.Components
             // Beep time is zero so the success feedback comes from the wave file.
             bcReader.Parameters.Feedback.Success.BeepTime = 0;
             bcReader.Parameters.Feedback.Success.WaveFile = "\\windows\\alarm3.wav";
-            // The handler is created here; StartRead detaches it and reattaches it bound to the
-            // instance that enables scanning.
-            bcEventHandler = new System.EventHandler(this.bcReader_ReadNotify);
             return true;
         }
 
@@ -117,7 +114,7 @@ namespace MelnoNia.Components
             {
                 isEnabled = true;
                 // Removing before adding keeps exactly one subscription when StartRead runs
-                // repeatedly.
+                // repeatedly; the new handler is bound to the instance that enables scanning.
                 bcReader.ReadNotify -= bcEventHandler;
                 bcEventHandler = new System.EventHandler(this.bcReader_ReadNotify);
                 bcReader.ReadNotify += bcEventHandler;
