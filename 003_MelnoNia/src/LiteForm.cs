@@ -79,7 +79,7 @@ namespace MelnoNia
                     MessageBoxIcon.Hand,
                     MessageBoxDefaultButton.Button1);
 
-                this.RfidDemoForm_Closing(null, null);
+                this.LiteForm_Closing(null, null);
 
                 throw e;
             }
@@ -142,10 +142,8 @@ namespace MelnoNia
                         if (!Global.uniqueScanSoundOnly)
                             Global.BeepSound.Play();
 
-                        ListViewItem itemFound = null;
-                        int index;
-                        index = m_TagTable[tagid]; //Find index of value using Key
-                        itemFound = this.listView.Items[index]; //Get item using index
+                        int index = m_TagTable[tagid]; //Find index of value using Key
+                        ListViewItem itemFound = this.listView.Items[index]; //Get item using index
 
                         //Read value of existing listview item
                         uint uintCount = UInt32.Parse(itemFound.SubItems[1].Text) + tag.TagSeenCount;
@@ -157,22 +155,22 @@ namespace MelnoNia
                     {
                         Global.BeepSound.Play();
 
-                        string ss = tag.TagID;
+                        string tagText = tag.TagID;
                         if (Global.displaySGTIN)
                         {
-                            Logger.Instance.Log("pre-decode: " + ss);
+                            Logger.Instance.Log("pre-decode: " + tagText);
                             try
                             {
-                                ss = EPC.decodeSGTIN(tagid);
+                                tagText = EPC.decodeSGTIN(tagid);
                             }
                             catch
                             {
-                                ss = tagid;
+                                tagText = tagid;
                             }
-                            Logger.Instance.Log("post-decode: " + ss);
+                            Logger.Instance.Log("post-decode: " + tagText);
                         }
 
-                        ListViewItem row = new ListViewItem(new string[] { ss, tag.TagSeenCount.ToString() });
+                        ListViewItem row = new ListViewItem(new string[] { tagText, tag.TagSeenCount.ToString() });
                         totalReads += tag.TagSeenCount;
                         row.ImageIndex = 0;
                         listView.BeginUpdate();
@@ -209,7 +207,7 @@ namespace MelnoNia
             ClearForm();
         }
 
-        private void RfidDemoForm_Closing(object sender, CancelEventArgs e)
+        private void LiteForm_Closing(object sender, CancelEventArgs e)
         {
             // Detach event handlers from RFID object
             try
@@ -458,7 +456,7 @@ namespace MelnoNia
             this.Name = "LiteForm";
             this.Text = "Lite";
             this.Load += new System.EventHandler(this.LiteForm_Load);
-            this.Closing += new System.ComponentModel.CancelEventHandler(this.RfidDemoForm_Closing);
+            this.Closing += new System.ComponentModel.CancelEventHandler(this.LiteForm_Closing);
             this.tabControl.ResumeLayout(false);
             this.tabPageSummary.ResumeLayout(false);
             this.panelSummary.ResumeLayout(false);
