@@ -54,7 +54,7 @@ namespace MelnoNia
         private TriggerReleasedNotifyHandler triggerReleased;
         private bool overrideRead = false;
         private bool isReading = false;
-        private bool showUknown = false;
+        private bool showUnknown = false;
 
         #endregion Properties and Fields
 
@@ -287,7 +287,7 @@ namespace MelnoNia
             {
                 ClearData();
                 Logger.Instance.Log("Loading full form");
-                showUknown = Convert.ToBoolean(Global.Options.Get("ShowUnknown", "True"));
+                showUnknown = Convert.ToBoolean(Global.Options.Get("ShowUnknown", "True"));
                 // Set the ReaderAttenuation
                 rfid.ReadAttenuation = 255;
 
@@ -408,7 +408,7 @@ namespace MelnoNia
                 return;
             }
 
-            string strBarCode;
+            string tagID;
             Tags objTag;
             try
             {
@@ -420,41 +420,41 @@ namespace MelnoNia
                         break;
                     }
 
-                    strBarCode = tag.TagID;
+                    tagID = tag.TagID;
 
                     // Update if we know about this tag
-                    if (tagList.ContainsKey(strBarCode))
+                    if (tagList.ContainsKey(tagID))
                     {
-                        tagList[strBarCode].Count++;
+                        tagList[tagID].Count++;
 
-                        if (tagList[strBarCode].Status == TagStatus.ScanAgain)
+                        if (tagList[tagID].Status == TagStatus.ScanAgain)
                         {
-                            tagList[strBarCode].Status = TagStatus.Valid;                            
+                            tagList[tagID].Status = TagStatus.Valid;                            
                         }
 
-                        if (readTags.Contains(strBarCode))
+                        if (readTags.Contains(tagID))
                         {
                             if (!Global.uniqueScanSoundOnly) Global.BeepSound.Play();
                         }
                         else
                         {
-                            readTags.Add(strBarCode);
+                            readTags.Add(tagID);
                             Global.BeepSound.Play();
                         }
                     }
                     // If we don't know about the tag, add it to the list
-                    else if (showUknown)
+                    else if (showUnknown)
                     {
-                        objTag = new Tags(strBarCode, "Unknown", TagStatus.Unknown);
+                        objTag = new Tags(tagID, "Unknown", TagStatus.Unknown);
                         objTag.Count = 1;
-                        tagList.Add(strBarCode, objTag);
-                        if (readTags.Contains(strBarCode))
+                        tagList.Add(tagID, objTag);
+                        if (readTags.Contains(tagID))
                         {
                             if (!Global.uniqueScanSoundOnly) Global.BeepSound.Play();
                         }
                         else
                         {
-                            readTags.Add(strBarCode);
+                            readTags.Add(tagID);
                             Global.BeepSound.Play();
                         }
                     }                   
@@ -499,7 +499,7 @@ namespace MelnoNia
                         break;
                     default:
                         {
-                            if (showUknown)
+                            if (showUnknown)
                             {
                                 unknownTags.Add(tag);
                                 intTotalCount += tag.Count;
@@ -512,11 +512,11 @@ namespace MelnoNia
 
             #region Update Treeview
             {
-                List<Tags> allStagTags = new List<Tags>(tagList.Count);
-                allStagTags.AddRange(validTags);
-                if (showUknown) allStagTags.AddRange(unknownTags);
-                allStagTags.AddRange(reReadTags);
-                foreach (Tags tag in allStagTags)
+                List<Tags> allTags = new List<Tags>(tagList.Count);
+                allTags.AddRange(validTags);
+                if (showUnknown) allTags.AddRange(unknownTags);
+                allTags.AddRange(reReadTags);
+                foreach (Tags tag in allTags)
                 {
                     tagListControl.AddItem(tag);
                 }
@@ -599,8 +599,7 @@ namespace MelnoNia
                 rfid.TagReadEvent -= tagEvent;
                 rfid.TriggerPulled -= triggerPulled;
                 rfid.TriggerReleased -= triggerReleased;
-                Tags TagInfo = tagListControl.SelectedTag;
-                GeigerForm f = new GeigerForm(TagInfo, rfid);
+                GeigerForm f = new GeigerForm(tagListControl.SelectedTag, rfid);
                 f.ShowDialog();
                 f.Dispose();
                 rfid.TagReadEvent += tagEvent;
