@@ -157,27 +157,27 @@ namespace MobileRFIDLauncher
                 switch ((RFID_MESSAGE)rfidMessage)
                 {
                     case RFID_MESSAGE.CONFIGURE_REGION:
-                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_REGION_CONFIG, (uint)0);
+                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_REGION_CONFIG, 0);
                         break;
 
                     case RFID_MESSAGE.CONFIGURE_RFID:
-                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_LLRP_CONFIG, (uint)0);
+                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_LLRP_CONFIG, 0);
                         break;
 
                     case RFID_MESSAGE.VERSION:
-                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_VERSION_INFO, (uint)0);
+                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_VERSION_INFO, 0);
                         break;
 
                     case RFID_MESSAGE.ENABLE:
-                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_MOBILE_RFID_RUN, (uint)0);
+                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_MOBILE_RFID_RUN, 0);
                         break;
 
                     case RFID_MESSAGE.DISABLE:
-                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_MOBILE_RFID_STOP, (uint)0);
+                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_MOBILE_RFID_STOP, 0);
                         break;
 
                     case RFID_MESSAGE.ENABLE_DISABLE:
-                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_MOBILE_RFID_RUN_STOP, (uint)0);
+                        RFIDPInvokes.SendMessage(hwndOfRFIDApplication, WM_COMMAND, ID_MOBILE_RFID_RUN_STOP, 0);
                         break;
 
                 }//switch

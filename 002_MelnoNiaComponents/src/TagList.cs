@@ -59,7 +59,7 @@ namespace MelnoNia.Components
         {
             // An odd trailing hex digit is ignored, e.g. "41424" decodes only "4142" to "AB". A
             // non-hex pair makes byte.Parse throw.
-            int size = (int)Math.Floor((Double)(hexString.Length / 2));
+            int size = hexString.Length / 2;
 
             List<byte> byteArray = new List<byte>(size);
 

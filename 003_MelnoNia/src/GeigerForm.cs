@@ -217,7 +217,7 @@ namespace MelnoNia
 		{
 			if (recentReadTimes.Count == 0)
 			{
-				return (double)0.0;  
+				return 0.0;  
 			}
 
 			DateTime now = System.DateTime.Now;
@@ -238,7 +238,7 @@ namespace MelnoNia
 				nNumReads++;
 			}
 
-			double readsPerMin = (double) 1.0;
+			double readsPerMin = 1.0;
 			if (msdiffSum > 0)
 			{
 				double msAverageDiffSum = msdiffSum / nNumReads;

@@ -73,8 +73,7 @@ namespace MelnoNia.Components
             }
             set
             {
-                int idx = value;
-                switch (idx)
+                switch (value)
                 {
                     case 0: rfidSession = SESSION.SESSION_S0; break;
                     case 1: rfidSession = SESSION.SESSION_S1; break;
@@ -87,7 +86,7 @@ namespace MelnoNia.Components
 
         public int TagPopulation
         { 
-            get { return (int)tagPopulation; }
+            get { return tagPopulation; }
             set { tagPopulation = (ushort) value; }
         }
 
@@ -148,13 +147,11 @@ namespace MelnoNia.Components
         {
             int[] powerLevelValues = GetTransmitPowerValues();          
             int maxPower = powerLevelValues.Length - 1;          
-            ushort strength = (ushort)maxPower;
 
-            int readAtten = Convert.ToInt32(_ReadAttenuation);
-            double pct = Math.Round(((double)readAtten / (double)MaxAttenuation) * 100);
+            double pct = Math.Round((double)_ReadAttenuation / MaxAttenuation * 100);
             Logger.Instance.Log("max power level " + maxPower.ToString());
             double idx =  maxPower * (pct/ 100);
-            strength = Convert.ToUInt16(idx);
+            ushort strength = Convert.ToUInt16(idx);
             Logger.Instance.Log("applying antenna strength " + strength.ToString());
             SetTransmitPowerIndex(strength);
         }

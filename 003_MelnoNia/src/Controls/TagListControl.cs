@@ -40,8 +40,7 @@ namespace MelnoNia.Controls
 				if(m_selItem == -1)
 					return null;
 
-				Tags selTag = m_list[m_selItem];
-				return selTag;
+				return m_list[m_selItem];
 			}
 		}
 
@@ -190,7 +189,6 @@ namespace MelnoNia.Controls
 			g.Clear(BackColor);
 			Rectangle r = new Rectangle(0, 0, Width - 15, Height - 1);
 
-			SolidBrush brush;
 			int y = 0;
 			for (int k = 0; k < m_visibleCount; k++)
 			{
@@ -202,13 +200,12 @@ namespace MelnoNia.Controls
 						g.FillRectangle(m_brushSelBack, 0, y, r.Width, m_itemHeight);
 
 					Tags data = m_list[j];
-					brush = m_brushText;
 
-					g.DrawString(data.Name, m_fontSummary, sel ? m_brushSelText : brush, 20, y + 2);
+					g.DrawString(data.Name, m_fontSummary, sel ? m_brushSelText : m_brushText, 20, y + 2);
 
 					int dy = y + m_textHeight + 3;
-					g.DrawString(data.TagID, m_fontDetails, sel ? m_brushSelText : brush, 20, dy);
-					g.DrawString(data.Count.ToString(), m_fontDetails, sel ? m_brushSelText : brush, Width - Const.ScrollBarWidth - 30, dy);
+					g.DrawString(data.TagID, m_fontDetails, sel ? m_brushSelText : m_brushText, 20, dy);
+					g.DrawString(data.Count.ToString(), m_fontDetails, sel ? m_brushSelText : m_brushText, Width - Const.ScrollBarWidth - 30, dy);
 				
 
 					int iconIdx = 0;
