@@ -187,7 +187,7 @@ namespace MelnoNia.Controls
 		private void DrawItems(Graphics g)
 		{
 			g.Clear(BackColor);
-			Rectangle r = new Rectangle(0, 0, Width - 15, Height - 1);
+			Rectangle r = new Rectangle(0, 0, Width - Const.ScrollBarWidth, Height - 1);
 
 			int y = 0;
 			for (int k = 0; k < m_visibleCount; k++)
@@ -201,10 +201,10 @@ namespace MelnoNia.Controls
 
 					Tags data = m_list[j];
 
-					g.DrawString(data.Name, m_fontSummary, sel ? m_brushSelText : m_brushText, 20, y + 2);
+					g.DrawString(data.Name, m_fontSummary, sel ? m_brushSelText : m_brushText, Const.ColName, y + 2);
 
 					int dy = y + m_textHeight + 3;
-					g.DrawString(data.TagID, m_fontDetails, sel ? m_brushSelText : m_brushText, 20, dy);
+					g.DrawString(data.TagID, m_fontDetails, sel ? m_brushSelText : m_brushText, Const.ColTag, dy);
 					g.DrawString(data.Count.ToString(), m_fontDetails, sel ? m_brushSelText : m_brushText, Width - Const.ScrollBarWidth - 30, dy);
 				
 
@@ -281,14 +281,14 @@ namespace MelnoNia.Controls
 
 		private void CreateMemoryBitmap()
 		{
-			if (m_bmp == null || m_bmp.Width != Width - 15 || m_bmp.Height != Height)
+			if (m_bmp == null || m_bmp.Width != Width - Const.ScrollBarWidth || m_bmp.Height != Height)
 			{
 				if (m_bmp != null)
 					m_bmp.Dispose();
-				m_bmp = new System.Drawing.Bitmap(Width - 15, Height);
-				m_scrollBar.Left = Width - 15;
+				m_bmp = new System.Drawing.Bitmap(Width - Const.ScrollBarWidth, Height);
+				m_scrollBar.Left = Width - Const.ScrollBarWidth;
 				m_scrollBar.Top = 0;
-				m_scrollBar.Width = 15;
+				m_scrollBar.Width = Const.ScrollBarWidth;
 				m_scrollBar.Height = Height;
 			}
 		}
